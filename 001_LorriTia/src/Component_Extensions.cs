@@ -1,0 +1,13 @@
+namespace LorriTia
+{
+    public static class Component_Extensions
+    {
+        /// <summary>
+        /// Forwards to the GameObject overload using this component's game object.
+        /// </summary>
+        public static void PrintChildren(this UnityEngine.Component go, bool printComponents = true, int offset = 0)
+        {
+            go.gameObject.PrintChildren(printComponents, offset);
+        }
+    }
+}

@@ -1,0 +1,65 @@
+using Harmony;
+using STRINGS;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ScheduleShift
+{
+	/// <summary>
+	/// Replaces the screen's add-schedule handler so a new schedule starts from the latest
+	/// schedule's layout.
+	/// </summary>
+	[HarmonyPatch(typeof(ScheduleScreen), "OnAddScheduleClick")]
+	public class ScheduleScreenOnAddScheduleClickPatch
+	{
+		public static bool Prefix()
+		{
+			// Model a new schedule off the latest one if any
+			var latest = ScheduleManager.Instance.GetSchedules().LastOrDefault();
+			
+			// With no schedules yet, the full list of all groups is passed instead.
+			ScheduleManager.Instance.AddSchedule((latest != null) ? latest.GetGroups() : Db.Get().ScheduleGroups.allGroups, null, false);
+
+			// Returning false skips the game's own handler, so only one schedule is added per
+			// click.
+			return false;
+		}
+	}
+
+	[HarmonyPatch(typeof(ScheduleScreenEntry), "Setup")]
+	public class ScheduleScreenEntrySetupPatch
+	{
+		// Holder for the +/- buttons
+		static UnityEngine.GameObject _buttonsHolderPanel;
+
+		// Move an element from the existing UI into the new holder panel
+		static bool SetParentAndLayer(UnityEngine.GameObject child, UnityEngine.GameObject parent)
+		{
+			// A null parent leaves the child untouched and reports true; a successful move reports
+			// false.
+			if (parent == null)
+				return true;
+
+			// False keeps the child's local position, scale and rotation relative to the new
+			// parent.
+			child.transform.SetParent(parent.transform, false);
+			SetLayerRecursively(child, parent.layer);
+
+			return false;
+		}
+
+		/// <summary>
+		/// Applies the layer to every descendant, depth first, so nested parts render with the
+		/// parent.
+		/// </summary>
+		static void SetLayerRecursively(UnityEngine.GameObject go, int layer)
+		{
+			go.layer = layer;
+
+			Transform t = go.transform;
+			for (int i = 0; i < t.childCount; i++)
+				SetLayerRecursively(t.GetChild(i).gameObject, layer);
+		}
+	}
+}
