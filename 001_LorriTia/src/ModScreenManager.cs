@@ -1,5 +1,5 @@
 using System;
-using Harmony;
+using HarmonyLib;
 using LorriTia.FirstPass;
 using UnityEngine;
 using UnityEngine.UI;

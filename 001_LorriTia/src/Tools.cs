@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using Harmony;
+using HarmonyLib;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-using Harmony;
+using HarmonyLib;
 using STRINGS;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using Harmony;
+using HarmonyLib;
 using System.Collections.Generic;
 using System.Linq;
 

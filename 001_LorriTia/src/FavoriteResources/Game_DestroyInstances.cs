@@ -1,4 +1,4 @@
-using Harmony;
+using HarmonyLib;
 using Object = UnityEngine.Object;
 
 namespace LorriTia.FavoriteResources

@@ -1,4 +1,4 @@
-using Harmony;
+using HarmonyLib;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;

@@ -1,4 +1,4 @@
-using Harmony;
+using HarmonyLib;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -60,7 +60,7 @@ namespace LorriTia.FavoriteResources.Patches
                         // gets its look and layout.
                         var b = Util.KInstantiateUI<KButton>(button.gameObject, button.transform.parent.gameObject, false);
                         b.name = "SettingsButton";
-                        b.transform.GetChild(0).GetComponent<LocText>().text = LanguageSelection.Get().CONFIG.NAME;
+                        b.transform.GetChild(0).GetComponent<LocText>().text = LorriTia.LanguageSelection.Get().CONFIG.NAME;
                         b.GetComponent<LayoutElement>().minWidth = 65;
                         b.gameObject.SetActive(true);
                         // Inserted one slot ahead of the Manage button.
