@@ -151,7 +151,7 @@ namespace LorriTia
 
             // SetParentAndLayer returns true only when there is no parent. The panel then needs
             // the UI layer set by hand, or it would stay on the default layer.
-            if(!SetParentAndLayer(panel, parent))
+            if(SetParentAndLayer(panel, parent))
                 SetLayerRecursively(panel, LayerMask.NameToLayer("UI"));
             
             // SingleElement adds no layout group, so children keep their own positions.

@@ -33,6 +33,32 @@ namespace ScheduleShift
 		// Holder for the +/- buttons
 		static UnityEngine.GameObject _buttonsHolderPanel;
 
+		/// <summary>
+		/// Puts the entry's title into a holder panel at the top of the entry, with a "-" button
+		/// that moves the whole schedule one hour earlier and a "+" button one hour later.
+		/// </summary>
+		public static void Postfix(ScheduleScreenEntry __instance, Schedule schedule, LocText ___title)
+		{
+			_buttonsHolderPanel = new GameObject("ButtonsHolder");
+			_buttonsHolderPanel.AddComponent<HorizontalLayoutGroup>();
+			SetParentAndLayer(_buttonsHolderPanel, __instance.gameObject);
+			_buttonsHolderPanel.transform.SetAsFirstSibling();
+
+			SetParentAndLayer(___title.gameObject, _buttonsHolderPanel);
+			AddButton("ShiftLeftButton", "-", schedule.LeftShift);
+			AddButton("ShiftRightButton", "+", schedule.RightShift);
+		}
+
+		static void AddButton(string name, string text, System.Action onClick)
+		{
+			var button = new GameObject(name);
+			button.AddComponent<KButton>().onClick += onClick;
+			var label = new GameObject("Text");
+			label.AddComponent<LocText>().text = text;
+			SetParentAndLayer(label, button);
+			SetParentAndLayer(button, _buttonsHolderPanel);
+		}
+
 		// Move an element from the existing UI into the new holder panel
 		static bool SetParentAndLayer(UnityEngine.GameObject child, UnityEngine.GameObject parent)
 		{

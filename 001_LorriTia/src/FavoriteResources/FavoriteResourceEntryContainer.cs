@@ -94,10 +94,9 @@ namespace LorriTia.FavoriteResources
 
             var icon = GetUIIcon();
             int b = (int) icon.rect.width, a = (int) icon.rect.height;
-            // The second check overrides this one, so a square icon (ratio 1 < 1.3) ends up with
-            // 19, not 20.
+            // A square icon gets 20, one a little wider or taller (ratio under 1.3) 19.
             if (b == a) max = 20;
-            if (b / (float) a < 1.3) max = 19;
+            else if (b / (float) a < 1.3) max = 19;
 
             // For a tall icon the width is fixed at max and the height is scaled; a height above
             // 25 shrinks max to 17.
