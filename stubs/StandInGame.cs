@@ -150,11 +150,13 @@ public class StandInGame
         world.AddComponent<Game>().Spawn();
     }
 
+    /// <summary>The world's objects go, and so does every screen that was opened in it.</summary>
     private void Quit()
     {
         Game.DestroyInstances();
         foreach (var go in _world) UnityEngine.Object.Destroy(go);
         _world.Clear();
+        Util.DestroyChildren(KScreenManager.Instance.ScreenCanvas.transform);
     }
 
     private void Discover(Tag category, Tag resource, float amount, string size)

@@ -2,8 +2,7 @@ using System.Linq;
 using LorriTia;
 using Xunit;
 
-[Collection("game")]
-public class LoadingTests
+public class LoadingTests : GameTest
 {
     [Fact]
     public void BothModsLoadAndFavoriteResourcesInitializes()
@@ -12,5 +11,34 @@ public class LoadingTests
         Assert.Equal("Favorite Resources", ModInfo.Name);
         Assert.Equal("FavoriteResources", ModInfo.Id);
         Assert.IsType<LorriTia.FavoriteResources.Settings>(ModInfo.Settings);
+    }
+
+    [Fact]
+    public void StartShowsTheResourceScreenAndEndsWithItsInput()
+    {
+        var shown = Start(CopyMods(), "load", "discover Metal Copper 500", "open resources", "frame", "show");
+
+        Assert.Contains("Version: 1.0.0.0 initialized", shown);
+        Assert.Contains("Game_OnSpawn", shown);
+        Assert.Contains($"{Resources}/HideTarget/Metal/EntryContainer/ResourceEntryContainer/ResourceEntry/NameLabel  \"Copper\"", shown);
+        Assert.Contains($"{PlusOf("Metal")}/Text  \"+\"", shown);
+        Assert.Contains($"{Favorites}  color=#FFFFFF00", shown);
+        Assert.DoesNotContain($"{Favorites}/", shown);
+    }
+
+    [Fact]
+    public void UnknownActionsAndPathsAreSaidAndSkipped()
+    {
+        Assert.Equal("no world: load first", Play("open resources").Trim());
+        var said = Play("load", "fly away", "open nowhere", "discover Gas Oxygen 1", "click ScreenCanvas/Nothing", "show ScreenCanvas/ResourceCategoryScreen/HideTarget");
+
+        Assert.Equal(new[]
+        {
+            "unknown action: fly away",
+            "unknown action: open nowhere",
+            "unknown category: Gas",
+            "no such path: ScreenCanvas/Nothing",
+            "no such path: ScreenCanvas/ResourceCategoryScreen/HideTarget"
+        }, said.Trim().Split('\n').Select(l => l.Trim()));
     }
 }
