@@ -155,13 +155,14 @@ namespace LorriTia.FavoriteResources
         }
 
         /// <summary>
-        /// Queues only resources that have been discovered; construction happens later in Update.
+        /// Queues only resources that have been discovered and have no row yet, nor one queued;
+        /// construction happens later in Update.
         /// </summary>
         private static void Initialize(string resource)
         {
             var tag = new Tag(resource);
             var measurement = GetMeasurement(tag);
-            if (measurement == null) return;
+            if (measurement == null || _entries.ContainsKey(resource) || _entriesToAdd.Contains(tag)) return;
 
             _entriesToAdd.Enqueue(tag);
         }
