@@ -113,18 +113,14 @@ public static class Util
 
 public class KScreen : KMonoBehaviour
 {
-    public bool isActive;
-
     public void Activate()
     {
         gameObject.SetActive(true);
-        isActive = true;
         OnActivate();
     }
 
     public void Deactivate()
     {
-        isActive = false;
         OnDeactivate();
         gameObject.SetActive(false);
     }

@@ -204,7 +204,6 @@ public class ResourceCategoryHeader : KMonoBehaviour
     public GameObject Prefab_ResourceEntry;
     public GameObject EntryContainer;
     public LocText Label;
-    public bool IsOpen;
     public Dictionary<Tag, ResourceEntry> ResourcesDiscovered = new Dictionary<Tag, ResourceEntry>();
 
     internal static ResourceCategoryHeader Build(Tag category, GameUtil.MeasureUnit measure, Transform parent)
@@ -233,7 +232,6 @@ public class ResourceCategoryHeader : KMonoBehaviour
     /// <summary>The stand-in draws no fold: the label's mark tells whether the category is open.</summary>
     public void SetOpen(bool open)
     {
-        IsOpen = open;
         Label.text = (open ? "v " : "> ") + ResourceCategoryTag.Name;
     }
 
@@ -339,7 +337,6 @@ public static class Localization
     private static Locale sLocale;
 
     public static void SetLocale(Locale locale) => sLocale = locale;
-    public static Locale GetLocale() => sLocale;
 }
 
 public enum Direction
@@ -355,13 +352,11 @@ public enum Direction
 public static class Grid
 {
     public static int WidthInCells { get; private set; }
-    public static int HeightInCells { get; private set; }
     private static bool[] _solid = new bool[0];
 
     public static void Initialize(int width, int height)
     {
         WidthInCells = width;
-        HeightInCells = height;
         _solid = new bool[width * height];
     }
 
