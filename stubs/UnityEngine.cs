@@ -44,10 +44,16 @@ namespace UnityEngine
         public bool activeSelf { get; private set; } = true;
         public Transform transform { get; private set; }
 
-        public GameObject(string name = "GameObject")
+        public GameObject(string name = "GameObject") : this(name, true)
+        {
+            transform = AddComponent<RectTransform>();
+        }
+
+        /// <summary>An object with no components yet, not even its transform: a copy's start.</summary>
+        internal GameObject(string name, bool active)
         {
             this.name = name;
-            transform = AddComponent<RectTransform>();
+            activeSelf = active;
             Roots.Add(this);
         }
 
@@ -127,7 +133,7 @@ namespace UnityEngine
     public class Transform : Component
     {
         internal List<Transform> Children = new List<Transform>();
-        public Transform parent { get; private set; }
+        public Transform parent { get; internal set; }
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
 
@@ -280,21 +286,19 @@ namespace UnityEngine
 
         private static GameObject CopyTree(GameObject original, Dictionary<object, object> map)
         {
-            var copy = (GameObject) original.CloneShallow();
+            var copy = new GameObject(original.name, original.activeSelf) { layer = original.layer };
             map[original] = copy;
-            typeof(GameObject).GetField("_components", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(copy, new List<Component>());
             foreach (var c in original.Components)
             {
                 var cc = (Component) c.CloneShallow();
                 if (cc is Transform t)
                 {
                     t.Children = new List<Transform>();
-                    typeof(Transform).GetProperty("parent").SetValue(t, null);
+                    t.parent = null;
                 }
                 map[c] = cc;
                 copy.AttachClone(cc);
             }
-            GameObject.Roots.Add(copy);
             foreach (var child in original.transform.Children)
                 CopyTree(child.gameObject, map).transform.SetParent(copy.transform, false);
             return copy;
