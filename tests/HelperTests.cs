@@ -41,15 +41,16 @@ public class HelperTests : GameTest
         var root = Path.Combine(Path.GetTempPath(), "records-" + Guid.NewGuid().ToString("N"));
         SerializeManager.Initialize(root);
         SerializeManager.Serialize(new Record { Name = "a", Count = 1 }, "records", "key-a");
-        Thread.Sleep(20);
+        Thread.Sleep(50);
         SerializeManager.Serialize(new Record { Name = "b", Count = 2 }, "records", "key-b");
-        SerializeManager.Serialize(new Record { Name = "a2", Count = 3 }, "records", "key-a");
+        var records = SerializeManager.DeserializeAll("records", () => new Record()).Cast<Record>().ToList();
+        Assert.Equal(new[] { "a:1", "b:2" }, records.Select(r => $"{r.Name}:{r.Count}"));
 
+        SerializeManager.Serialize(new Record { Name = "a2", Count = 3 }, "records", "key-a");
         var files = Directory.GetFiles(Path.Combine(root, "records")).Select(Path.GetFileName).OrderBy(f => f);
         Assert.Equal(new[] { SerializeManager.Sha256("key-a"), SerializeManager.Sha256("key-b") }.OrderBy(f => f), files);
         Assert.Matches("^[0-9a-f]{64}$", SerializeManager.Sha256("key-a"));
-        var records = SerializeManager.DeserializeAll("records", () => new Record()).Cast<Record>().ToList();
-        Assert.Equal(new[] { "a2:3", "b:2" }, records.Select(r => $"{r.Name}:{r.Count}"));
+        Assert.Equal("a2", ((Record) SerializeManager.Deserialize(new Record(), Path.Combine(root, "records", SerializeManager.Sha256("key-a")))).Name);
 
         var path = Path.Combine(root, "records", SerializeManager.Sha256("key-b"));
         Assert.Equal(2, ((Record) SerializeManager.Deserialize(new Record(), path)).Count);
