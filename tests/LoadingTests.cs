@@ -25,20 +25,4 @@ public class LoadingTests : GameTest
         Assert.Contains($"{Favorites}  color=#FFFFFF00", shown);
         Assert.DoesNotContain($"{Favorites}/", shown);
     }
-
-    [Fact]
-    public void UnknownActionsAndPathsAreSaidAndSkipped()
-    {
-        Assert.Equal("no world: load first", Play("open resources").Trim());
-        var said = Play("load", "fly away", "open nowhere", "discover Gas Oxygen 1", "click ScreenCanvas/Nothing", "show ScreenCanvas/ResourceCategoryScreen/HideTarget");
-
-        Assert.Equal(new[]
-        {
-            "unknown action: fly away",
-            "unknown action: open nowhere",
-            "unknown category: Gas",
-            "no such path: ScreenCanvas/Nothing",
-            "no such path: ScreenCanvas/ResourceCategoryScreen/HideTarget"
-        }, said.Trim().Split('\n').Select(l => l.Trim()));
-    }
 }

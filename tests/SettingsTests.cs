@@ -22,12 +22,19 @@ public class SettingsTests : GameTest
     [Fact]
     public void DialogShowsRowsInOrderAndSaveLast()
     {
-        var lines = Play("load", "open mods", $"click {ConfigButton}", $"show {Dialog}").Trim().Split('\n').Select(l => l.Trim()).ToList();
+        void Check(string shown)
+        {
+            var lines = shown.Trim().Split('\n').Select(l => l.Trim()).ToList();
+            Assert.Equal($"{Dialog}/Title  \"Mod Settings -- version1.0.0.0\"", lines[1]);
+            var rows = lines.Select(l => l.Split("  ")[0]).Where(p => p.StartsWith($"{Dialog}/Content/") && p.Count(c => c == '/') == 3);
+            Assert.Equal(new[] { "MuteOnFocusLost", "ShowBackgroundToggle", "Message", "Buttons", "ConfirmButton" }, rows.Select(p => p.Split('/')[3]));
+            var texts = lines.Select(l => Regex.Match(l, "  \"(.*?)\"").Groups[1].Value).Where(t => t != "").ToList();
+            Assert.Equal(new[] { "Mod Settings -- version1.0.0.0", "Update rate for favorite resources\\t", "1000", "ms", "-", "+", "Show Background", "Save" }, texts);
+            Assert.DoesNotContain(lines, l => l.Contains("CancelButton") || l.Contains("ConfigurableButton") || l.Contains("CheckMark"));
+        }
 
-        Assert.Equal($"{Dialog}/Title  \"Mod Settings -- version1.0.0.0\"", lines[1]);
-        var texts = lines.Select(l => Regex.Match(l, "  \"(.*?)\"").Groups[1].Value).Where(t => t != "").ToList();
-        Assert.Equal(new[] { "Mod Settings -- version1.0.0.0", "Update rate for favorite resources\\t", "1000", "ms", "-", "+", "Show Background", "Save" }, texts);
-        Assert.DoesNotContain(lines, l => l.Contains("CancelButton") || l.Contains("ConfigurableButton") || l.Contains("CheckMark"));
+        Check(Play("load", "open mods", $"click {ConfigButton}", $"show {Dialog}"));
+        Check(Play($"click {Dialog}/Content/ConfirmButton", $"click {ConfigButton}", $"show {Dialog}"));
     }
 
     [Fact]

@@ -17,7 +17,7 @@ namespace LorriTia
         private GameObject _confirmButton;
         /// <summary>
         /// Sibling slot for the next created row, so rows keep their creation order at the top of
-        /// the layout.
+        /// the layout. Each opening starts again at 0.
         /// </summary>
         private int _index;
 
@@ -85,6 +85,7 @@ namespace LorriTia
                 _layout = screen.transform.GetChild(1).GetComponent<VerticalLayoutGroup>();
                 // Padding order is left, right, top, bottom.
                 _layout.padding = new RectOffset(30, 30, 30, 10);
+                _index = 0;
 
                 AddButtons();
 
