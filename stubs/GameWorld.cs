@@ -1,6 +1,5 @@
-// Stand-in of the game's world types, not the game: resources and their screen, schedules and
-// their screen, the grid, the language and the build tool, each only as far as the mods and the
-// stand-in's own start use them. Methods that a mod patches are marked NoInlining.
+// Stand-in of the game's world types, not the game: resources and their screen, the grid, the
+// language and the build tool, each only as far as the mods and the stand-in's own start use them. Methods that a mod patches are marked NoInlining.
 using System;
 using System.Collections;
 using System.Collections.Generic;
