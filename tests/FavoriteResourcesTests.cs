@@ -86,6 +86,16 @@ public class FavoriteResourcesTests : GameTest
     }
 
     [Fact]
+    public void PinningAgainThroughAStaleListButtonLeavesOneRow()
+    {
+        Play("load", "discover Metal Copper 500", "open resources", "frame", $"click {PlusOf("Metal")}", "frame");
+        // The resource list is rebuilt: its "+" button is gone, and Copper is discovered in another category.
+        UnityEngine.Object.Destroy(ResourceCategoryScreen.Instance.gameObject.FindChildWithName("FavoriteResourceButton"));
+        Play("discover Edible Copper 500", "frame");
+        Assert.Equal(new[] { "Copper" }, PanelNames(Play($"show {Favorites}")));
+    }
+
+    [Fact]
     public void SavedFavoritesComeBackAfterReloadAndWhenDiscoveredLater()
     {
         Configuration<Settings>.Instance.UpdateRate = 50;

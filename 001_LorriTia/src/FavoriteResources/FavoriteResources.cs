@@ -64,6 +64,7 @@ namespace LorriTia.FavoriteResources
                 if (toRemove)
                 {
                     Logger.Print($"[{Thread.CurrentThread.ManagedThreadId}] failed {entry}, removing");
+                    item.CleanUp();
                     _entries.Remove(entry);
                 }
                 else
@@ -99,10 +100,11 @@ namespace LorriTia.FavoriteResources
             item.Container.SetActive(false);
 
             // The row is only hidden, not destroyed; adding the resource back makes it visible
-            // again.
+            // again. Only a row whose button is stale is destroyed, and built anew when added back.
             if (_entriesConnect.TryGetValue(value, out var button) && !(button?.ChangeState(false) ?? false))
             {
                 Logger.Print($"[{Thread.CurrentThread.ManagedThreadId}] failed to change state for {entry}, removing");
+                item.CleanUp();
                 _entriesConnect.Remove(value);
                 _entries.Remove(value);
             }
