@@ -1,3 +1,4 @@
+using System.Linq;
 using HarmonyLib;
 using UnityEngine;
 using UnityEngine.UI;
@@ -60,6 +61,7 @@ namespace LorriTia.FavoriteResources.Patches
                         // gets its look and layout.
                         var b = Util.KInstantiateUI<KButton>(button.gameObject, button.transform.parent.gameObject, false);
                         b.name = "SettingsButton";
+                        ch.references = ch.references.Append(new ElementReference { Name = b.name, behaviour = b }).ToArray();
                         b.transform.GetChild(0).GetComponent<LocText>().text = LorriTia.LanguageSelection.Get().CONFIG.NAME;
                         b.GetComponent<LayoutElement>().minWidth = 65;
                         b.gameObject.SetActive(true);
