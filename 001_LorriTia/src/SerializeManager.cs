@@ -62,7 +62,7 @@ namespace LorriTia
         {
             var bytes = File.ReadAllBytes(path);
             var reader = new FastReader(bytes);
-            DeserializeData(obj, reader);
+            if (!DeserializeData(obj, reader)) return null;
             return obj;
         }
         
@@ -102,17 +102,19 @@ namespace LorriTia
         }
 
         /// <summary>
-        /// Each record begins with a type id string, which selects the mapping. A failure is only
-        /// logged, and the caller still gets obj.
+        /// Each record begins with a type id string, which selects the mapping. A failure is logged
+        /// and returns false, so Deserialize gives null and DeserializeAll skips the file.
         /// </summary>
-        public static void DeserializeData(object obj, IReader reader)
+        public static bool DeserializeData(object obj, IReader reader)
         {
             var id = reader.ReadKleiString();
             var mapping = new DeserializationMapping(id);
             if (!mapping.Deserialize(obj, reader))
             {
                 Logger.Print("Failed to deserialize!");
+                return false;
             }
+            return true;
         }
     }
 }
