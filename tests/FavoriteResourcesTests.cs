@@ -107,5 +107,10 @@ public class FavoriteResourcesTests : GameTest
 
         Play("discover Egg HatchEgg 4", "frame");
         Assert.Equal(new[] { "Copper", "HatchEgg" }, PanelNames(Play($"show {Favorites}")));
+
+        // Left while Copper waits to be built; the next world, without Copper, still loads HatchEgg.
+        Play("quit", "load", "discover Metal Copper 20", "open resources", "wait 60", "frame", "quit",
+            "load", "discover Egg HatchEgg 4", "open resources", "wait 60", "frame", "frame");
+        Assert.Equal(new[] { "HatchEgg" }, PanelNames(Play($"show {Favorites}")));
     }
 }

@@ -222,6 +222,7 @@ namespace LorriTia.FavoriteResources
             }
 
             _entries.Clear();
+            _entriesToAdd.Clear();
             _entriesConnect.Clear();
         }
 
