@@ -19,7 +19,7 @@ namespace LorriTia.FavoriteResources.Patches
     }
 
     [HarmonyPatch(typeof(ModsScreen), "OnActivate")]
-    internal class ModsScreen_OnSpawn
+    internal class ModsScreen_OnActivate
     {
         private static void Postfix(Transform ___entryParent, ModsScreen __instance)
         {
@@ -27,7 +27,7 @@ namespace LorriTia.FavoriteResources.Patches
             if (!ModInfo.ScreenManager.ShowConfig)
                 return;
 
-            Logger.Print($"{nameof(ModsScreen_OnSpawn)}");
+            Logger.Print($"{nameof(ModsScreen_OnActivate)}");
             foreach (var mod in Global.Instance.modManager.mods)
             {
                 // Only the mod with available content whose label id equals ModInfo.Id gets a
