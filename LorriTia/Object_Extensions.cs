@@ -20,27 +20,27 @@ namespace LorriTia
             return (T) AccessTools.Method(obj.GetType(), methodName).Invoke(obj, pars);
         }
 
-        public static void SetFieldValue<T>(this object obj, string methodName, T value)
+        public static void SetFieldValue<T>(this object obj, string fieldName, T value)
         {
-            AccessTools.Field(obj.GetType(), methodName).SetValue(obj, value);
+            AccessTools.Field(obj.GetType(), fieldName).SetValue(obj, value);
         }
 
         /// <summary>
         /// Passes an empty index array, so only non-indexed properties can be set or read this way.
         /// </summary>
-        public static void SePropertyValue<T>(this object obj, string methodName, T value)
+        public static void SetPropertyValue<T>(this object obj, string propertyName, T value)
         {
-            AccessTools.Property(obj.GetType(), methodName).SetValue(obj, value, new object[] { });
+            AccessTools.Property(obj.GetType(), propertyName).SetValue(obj, value, new object[] { });
         }
 
-        public static T GetFieldValue<T>(this object obj, string methodName)
+        public static T GetFieldValue<T>(this object obj, string fieldName)
         {
-            return (T) AccessTools.Field(obj.GetType(), methodName).GetValue(obj);
+            return (T) AccessTools.Field(obj.GetType(), fieldName).GetValue(obj);
         }
 
-        public static T GetPropertyValue<T>(this object obj, string methodName)
+        public static T GetPropertyValue<T>(this object obj, string propertyName)
         {
-            return (T) AccessTools.Property(obj.GetType(), methodName).GetValue(obj, new object[] { });
+            return (T) AccessTools.Property(obj.GetType(), propertyName).GetValue(obj, new object[] { });
         }
     }
 }

@@ -163,7 +163,7 @@ public class HelperTests : GameTest
         Assert.Equal(2, box.GetFieldValue<int>("_count"));
         Assert.Equal(8, box.InvokePrivateMethod<int>("Twice", 4));
         box.SetFieldValue("_count", 5);
-        box.SePropertyValue("Size", 3);
+        box.SetPropertyValue("Size", 3);
         Assert.Equal(5, box.GetFieldValue<int>("_count"));
         Assert.Equal(3, box.GetPropertyValue<int>("Size"));
     }
