@@ -27,23 +27,23 @@ namespace LorriTia
         /// Returns 64 lowercase hex characters, two per hash byte, so the result can serve as a
         /// file name.
         /// </summary>
-        public static string Sha256(string randomString)
+        public static string Sha256(string text)
         {
             using (var crypt = new SHA256Managed())
             {
                 var hash = string.Empty;
-                var crypto = crypt.ComputeHash(Encoding.ASCII.GetBytes(randomString));
-                foreach (var bit in crypto)
+                var bytes = crypt.ComputeHash(Encoding.ASCII.GetBytes(text));
+                foreach (var b in bytes)
                 {
-                    hash += bit.ToString("x2");
+                    hash += b.ToString("x2");
                 }
                 return hash;
             }
         }
         
-        public static void Serialize<U>(U data, string fileName, string hashString)
+        public static void Serialize<U>(U data, string category, string hashString)
         {
-            var dir = Path.Combine(_rootDir, fileName);
+            var dir = Path.Combine(_rootDir, category);
             if (!Directory.Exists(dir))
                 Directory.CreateDirectory(dir);
             // The same hashString always maps to the same file, and FileMode.Create overwrites it,
@@ -70,9 +70,9 @@ namespace LorriTia
         /// Removes only the files directly in the folder; the folder itself and any subfolders
         /// stay.
         /// </summary>
-        public static void DeleteAll(string fileName)
+        public static void DeleteAll(string category)
         {
-            var dir = Path.Combine(_rootDir, fileName);
+            var dir = Path.Combine(_rootDir, category);
             if (!Directory.Exists(dir))
                 return;
             var fileList = new DirectoryInfo(dir).GetFiles();
@@ -82,9 +82,9 @@ namespace LorriTia
             }
         }
 
-        public static List<object> DeserializeAll(string fileName, System.Func<object> createNewHandler)
+        public static List<object> DeserializeAll(string category, System.Func<object> createNewHandler)
         {
-            var dir = Path.Combine(_rootDir, fileName);
+            var dir = Path.Combine(_rootDir, category);
             if (!Directory.Exists(dir))
                 return new List<object>();
 
