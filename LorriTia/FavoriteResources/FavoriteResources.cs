@@ -15,7 +15,7 @@ namespace LorriTia.FavoriteResources
         internal static GameObject                              ContainerPanel;
         private static  bool                                    _initialized;
         private static  GameObject                              _prefab;
-        private static  readonly Stopwatch                      _updateRate       = new Stopwatch();
+        private static  readonly Stopwatch                      _sinceUpdate      = new Stopwatch();
         private static  readonly Dictionary<string, FavoriteResourceEntryContainer> _entries          = new Dictionary<string, FavoriteResourceEntryContainer>();
         private static  readonly Queue<Tag>                     _entriesToAdd     = new Queue<Tag>();
         private static  readonly Dictionary<string, FavoriteResourceListener>       _entriesConnect   = new Dictionary<string, FavoriteResourceListener>();
@@ -31,9 +31,9 @@ namespace LorriTia.FavoriteResources
             return _prefab;
         }
 
-        public static void Connect(FavoriteResourceListener resourceEntry)
+        public static void Connect(FavoriteResourceListener listener)
         {
-            _entriesConnect[resourceEntry.ResourceName] = resourceEntry;
+            _entriesConnect[listener.ResourceName] = listener;
         }
 
         /// <summary>
@@ -93,20 +93,19 @@ namespace LorriTia.FavoriteResources
                 Configuration<Settings>.Save();
             }
 
-            var value = entry;
-            if (!_entries.TryGetValue(value, out var item)) return;
+            if (!_entries.TryGetValue(entry, out var item)) return;
 
             Logger.Print($"[{Thread.CurrentThread.ManagedThreadId}] Already in list {entry}, deactivating");
             item.Container.SetActive(false);
 
             // The row is only hidden, not destroyed; adding the resource back makes it visible
             // again. Only a row whose button is stale is destroyed, and built anew when added back.
-            if (_entriesConnect.TryGetValue(value, out var button) && !(button?.ChangeState(false) ?? false))
+            if (_entriesConnect.TryGetValue(entry, out var button) && !(button?.ChangeState(false) ?? false))
             {
                 Logger.Print($"[{Thread.CurrentThread.ManagedThreadId}] failed to change state for {entry}, removing");
                 item.CleanUp();
-                _entriesConnect.Remove(value);
-                _entries.Remove(value);
+                _entriesConnect.Remove(entry);
+                _entries.Remove(entry);
             }
         }
 
@@ -132,7 +131,7 @@ namespace LorriTia.FavoriteResources
 
             // Amounts are refreshed at most once per UpdateRate milliseconds; the first call runs
             // at once because the stopwatch is not yet running.
-            if (_updateRate.IsRunning && _updateRate.ElapsedMilliseconds < Configuration<Settings>.Instance.UpdateRate) return;
+            if (_sinceUpdate.IsRunning && _sinceUpdate.ElapsedMilliseconds < Configuration<Settings>.Instance.UpdateRate) return;
             
             foreach (var c in _entries)
             {
@@ -140,8 +139,8 @@ namespace LorriTia.FavoriteResources
                     c.Value.ResourceEntry.UpdateValue();
             }
 
-            _updateRate.Reset();
-            _updateRate.Start();
+            _sinceUpdate.Reset();
+            _sinceUpdate.Start();
 
             // Favorites are loaded once, after the prefab exists; resources not yet discovered are
             // skipped here and added later through OnDiscover.
@@ -202,8 +201,7 @@ namespace LorriTia.FavoriteResources
             {
                 foreach (var resourcePair in categoryPair.Value.ResourcesDiscovered)
                 {
-                    var resourceEntry = resourcePair.Value;
-                    yield return resourceEntry;
+                    yield return resourcePair.Value;
                 }
             }
         }
