@@ -58,15 +58,15 @@ namespace LorriTia.FavoriteResources
 
             // Entry width, reduced by 10 when the background is on so the row fits inside that
             // panel's padding.
-            var x = 228;
-            if (Configuration<Settings>.Instance.ShowBackground) x -= 10;
+            var entryWidth = 228;
+            if (Configuration<Settings>.Instance.ShowBackground) entryWidth -= 10;
 
             ResourceEntry.transform.SetParent(Container.transform, false);
-            Util.rectTransform(ResourceEntry).ChangeWidth(x);
+            Util.rectTransform(ResourceEntry).ChangeWidth(entryWidth);
             // A minWidth of -1 makes the layout ignore the minimum width, so preferredWidth sets
             // the width.
             Util.rectTransform(ResourceEntry).GetComponent<LayoutElement>().minWidth = -1f;
-            Util.rectTransform(ResourceEntry).GetComponent<LayoutElement>().preferredWidth = x;
+            Util.rectTransform(ResourceEntry).GetComponent<LayoutElement>().preferredWidth = entryWidth;
 
             var t = Util.FindOrAddComponent<RectTransform>(ResourceEntry.transform.GetChild(0));
             // Moves the label left by 20 to make room for the icon, matching the shift applied to
@@ -93,30 +93,30 @@ namespace LorriTia.FavoriteResources
             var max = MAX;
 
             var icon = GetUIIcon();
-            int b = (int) icon.rect.width, a = (int) icon.rect.height;
+            int width = (int) icon.rect.width, height = (int) icon.rect.height;
             // A square icon gets 20, one a little wider or taller (ratio under 1.3) 19.
-            if (b == a) max = 20;
-            else if (b / (float) a < 1.3) max = 19;
+            if (width == height) max = 20;
+            else if (width / (float) height < 1.3) max = 19;
 
             // For a tall icon the width is fixed at max and the height is scaled; a height above
             // 25 shrinks max to 17.
-            if (b < a)
+            if (width < height)
             {
-                a = (int)(icon.rect.height / (icon.rect.width / max));
-                if (a > 25) max = 17;
-                a = (int)(icon.rect.height / (icon.rect.width / max)) - 1;
-                b = max;
+                height = (int)(icon.rect.height / (icon.rect.width / max));
+                if (height > 25) max = 17;
+                height = (int)(icon.rect.height / (icon.rect.width / max)) - 1;
+                width = max;
             }
             else
             {
-                b = (int)(icon.rect.width / (icon.rect.height / max));
+                width = (int)(icon.rect.width / (icon.rect.height / max));
 
-                if (b > 30) max = 14;
-                else if (b > 25) max = 15;
-                else if (b > 22) max = 16;
+                if (width > 30) max = 14;
+                else if (width > 25) max = 15;
+                else if (width > 22) max = 16;
 
-                b = (int)(icon.rect.width / (icon.rect.height / max));
-                a = max;
+                width = (int)(icon.rect.width / (icon.rect.height / max));
+                height = max;
             }
 
             var holder = Tools.CreatePanel(Container, "ImageHolder", Tools.TransparentColor, UIElementPanelType.HorizontalGroup);
@@ -135,15 +135,14 @@ namespace LorriTia.FavoriteResources
             var tooltip = Util.FindOrAddComponent<ToolTip>(image);
             tooltip.toolTip = string.Format(LanguageSelection.Get().SHORTCUT_REMOVE.NAME, STRINGS.UI.FormatAsHotkey("SHIFT"));
 
-            Util.rectTransform(image).sizeDelta = new Vector2(b, a);
+            Util.rectTransform(image).sizeDelta = new Vector2(width, height);
             Util.rectTransform(image).localScale = new Vector3(0.9f, 0.9f, 0);
             Util.rectTransform(image).localPosition += new Vector3(0, -10);
 
             OnClick.AddListener(() =>
             {
-                var name = ResourceName;
                 // A plain click does nothing; only shift-click removes the resource.
-                if (Tools.ShiftPressed()) FavoriteResources.RemoveItem(name);
+                if (Tools.ShiftPressed()) FavoriteResources.RemoveItem(ResourceName);
             });
         }
 
