@@ -25,11 +25,11 @@ namespace LorriTia.FavoriteResources
             layoutElement.minWidth = -1;
             layoutElement.preferredWidth = 240;
 
-            var labelList = Util.FindOrAddComponent<RectTransform>(parent.transform.GetChild(0));
-            labelList.localPosition += new Vector3(-20, 0);
+            var labelRect = Util.FindOrAddComponent<RectTransform>(parent.transform.GetChild(0));
+            labelRect.localPosition += new Vector3(-20, 0);
 
-            var quantityList = Util.FindOrAddComponent<RectTransform>(parent.transform.GetChild(1));
-            quantityList.localPosition += new Vector3(5, 0);
+            var quantityRect = Util.FindOrAddComponent<RectTransform>(parent.transform.GetChild(1));
+            quantityRect.localPosition += new Vector3(5, 0);
 
             var linearLayout = __instance.EntryContainer.GetComponent<VerticalLayoutGroup>();
             linearLayout.childControlHeight = true;
@@ -52,18 +52,17 @@ namespace LorriTia.FavoriteResources
 
             favoriteButton.transform.SetAsFirstSibling();
 
-            var ignoreList = Util.FindOrAddComponent<RectTransform>(favoriteButton);
-            ignoreList.localPosition += new Vector3(-20, 0);
+            var buttonRect = Util.FindOrAddComponent<RectTransform>(favoriteButton);
+            buttonRect.localPosition += new Vector3(-20, 0);
 
             // The tag name is captured outside the click handler so each button acts on its own
             // resource.
             var tagName = resourceTag.Name;
             favoriteButton.onClick += () =>
             {
-                var name = tagName;
-                var added = FavoriteResources.Have(name);
-                if (added) FavoriteResources.RemoveItem(name);
-                else FavoriteResources.AddItem(name);
+                var added = FavoriteResources.Have(tagName);
+                if (added) FavoriteResources.RemoveItem(tagName);
+                else FavoriteResources.AddItem(tagName);
             };
 
             Util.rectTransform(favoriteButton).anchorMin = Vector2.one;

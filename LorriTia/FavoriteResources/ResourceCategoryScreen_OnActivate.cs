@@ -12,16 +12,14 @@ namespace LorriTia.FavoriteResources
         /// </summary>
         private static void Postfix(ResourceCategoryScreen __instance)
         {
-            var screen = __instance;
-
             // Runs the screen's own Update at once, so categories and the prefab may already be
             // available.
             AccessTools.Method(__instance.GetType(), "Update").Invoke(__instance, new object[] { });
 
             // Guards against building a second panel if the screen is activated again.
-            if (screen.gameObject.FindChildWithName("FavoriteResourcesContainer") != null) return;
+            if (__instance.gameObject.FindChildWithName("FavoriteResourcesContainer") != null) return;
 
-            var currentResourcesContainer = Tools.CreatePanel(screen.HideTarget.gameObject.transform.parent, "FavoriteResourcesContainer", Configuration<Settings>.Instance.ShowBackground ? Tools.DefaultBlueColor : Tools.TransparentColor, UIElementPanelType.VerticalGroup);
+            var currentResourcesContainer = Tools.CreatePanel(__instance.HideTarget.gameObject.transform.parent, "FavoriteResourcesContainer", Configuration<Settings>.Instance.ShowBackground ? Tools.DefaultBlueColor : Tools.TransparentColor, UIElementPanelType.VerticalGroup);
             currentResourcesContainer.CopyAnchorAlignment(__instance.gameObject);
 
             var layout = currentResourcesContainer.GetComponent<VerticalLayoutGroup>();
