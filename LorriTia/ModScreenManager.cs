@@ -108,10 +108,9 @@ namespace LorriTia
         /// </summary>
         public GameObject CreateCheckbox(LocalizeText name, string valueName)
         {
-            var gameObject = _layout.gameObject;
             var audioOptionsScreen = (AudioOptionsScreen) AccessTools.Field(typeof(OptionsMenuScreen), "audioOptionsScreenPrefab").GetValue(ScreenPrefabs.Instance.OptionsScreen);
             var prefab = (GameObject) AccessTools.Field(typeof(AudioOptionsScreen), "muteOnFocusLostToggle").GetValue(audioOptionsScreen);
-            var option = Util.KInstantiateUI(prefab, gameObject.gameObject, true);
+            var option = Util.KInstantiateUI(prefab, _layout.gameObject, true);
             option.name = valueName + "Toggle";
 
             option.GetComponentInChildren<LocText>().text = name.NAME;
@@ -132,12 +131,10 @@ namespace LorriTia
         /// </summary>
         public GameObject CreateUpDown(LocalizeText description, LocalizeText metrics, string valueName)
         {
-            var decreaseButtonPrefab = _confirmButton;
-            var gameObject = _layout.gameObject;
 
             var audioOptionsScreen = (AudioOptionsScreen) AccessTools.Field(typeof(OptionsMenuScreen), "audioOptionsScreenPrefab").GetValue(ScreenPrefabs.Instance.OptionsScreen);
             var prefab = (GameObject) AccessTools.Field(typeof(AudioOptionsScreen), "muteOnFocusLostToggle").GetValue(audioOptionsScreen);
-            var option = Util.KInstantiateUI(prefab, gameObject.gameObject, true);
+            var option = Util.KInstantiateUI(prefab, _layout.gameObject, true);
 
             option.GetComponentInChildren<LocText>().text = description.NAME;
 
@@ -155,7 +152,7 @@ namespace LorriTia
             mark.SetParent(null);
             Util.KDestroyGameObject(mark.gameObject);
 
-            ((HorizontalOrVerticalLayoutGroup) option.GetComponent<HorizontalLayoutGroup>()).spacing = 3;
+            option.GetComponent<HorizontalLayoutGroup>().spacing = 3;
             var label = option.transform.GetChild(0);
             label.SetAsFirstSibling();
             // -1 leaves minimum and preferred width unset, so the text's own size decides.
@@ -172,8 +169,8 @@ namespace LorriTia
             if (metrics != null)
                 AddLabel(metrics.NAME, metrics.DESCRIPTION, option, Color.white);
 
-            // add dicrease and increase buttons
-            var decrease = Util.KInstantiateUI(decreaseButtonPrefab, option, true);
+            // add decrease and increase buttons
+            var decrease = Util.KInstantiateUI(_confirmButton, option, true);
             decrease.GetComponent<KButton>().transform.GetChild(0).GetComponent<LocText>().text = "-";
             decrease.FindOrAddComponent<ToolTip>().toolTip = LanguageSelection.Get().NUMERIC_UP_DOWN.DESCRIPTION;
             decrease.GetComponent<LayoutElement>().minWidth = 32;
@@ -197,7 +194,7 @@ namespace LorriTia
             // Moved last so the buttons follow the value and unit labels.
             decrease.transform.SetAsLastSibling();
 
-            var increase = Util.KInstantiateUI(decreaseButtonPrefab, option, true);
+            var increase = Util.KInstantiateUI(_confirmButton, option, true);
             increase.GetComponent<KButton>().transform.GetChild(0).GetComponent<LocText>().text = "+";
             increase.FindOrAddComponent<ToolTip>().toolTip = LanguageSelection.Get().NUMERIC_UP_DOWN.DESCRIPTION;
             increase.GetComponent<LayoutElement>().minWidth = 32;
