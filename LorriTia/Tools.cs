@@ -232,13 +232,13 @@ namespace LorriTia
             // all later buttons.
             if (_buttonPrefab == null)
             {
-                var slot = (ConfirmDialogScreen) KScreenManager.Instance.StartScreen(ScreenPrefabs.Instance.ConfirmDialogScreen.gameObject, null);
+                var dialog = (ConfirmDialogScreen) KScreenManager.Instance.StartScreen(ScreenPrefabs.Instance.ConfirmDialogScreen.gameObject, null);
                 // Reads the private confirmButton field by name through Harmony reflection, so a
                 // renamed field breaks button creation.
-                _buttonPrefab = (GameObject) AccessTools.Field(slot.GetType(), "confirmButton").GetValue(slot);
+                _buttonPrefab = (GameObject) AccessTools.Field(dialog.GetType(), "confirmButton").GetValue(dialog);
 
-                slot.Deactivate();
-                UnityEngine.Object.Destroy(slot);
+                dialog.Deactivate();
+                UnityEngine.Object.Destroy(dialog);
             }
 
             var button = Util.KInstantiateUI(_buttonPrefab, parent, true);
