@@ -10,8 +10,8 @@ namespace LorriTia
 
         public LocalizeText(string name, string description)
         {
-            NAME = (LocString) name;
-            DESCRIPTION = (LocString) description;
+            NAME = name;
+            DESCRIPTION = description;
         }
     }
 
