@@ -5,9 +5,9 @@ namespace LorriTia
         /// <summary>
         /// Forwards to the GameObject overload using this component's game object.
         /// </summary>
-        public static void PrintChildren(this UnityEngine.Component go, bool printComponents = true, int offset = 0)
+        public static void PrintChildren(this UnityEngine.Component component, bool printComponents = true, int offset = 0)
         {
-            go.gameObject.PrintChildren(printComponents, offset);
+            component.gameObject.PrintChildren(printComponents, offset);
         }
     }
 }

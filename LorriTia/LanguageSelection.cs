@@ -33,9 +33,9 @@ namespace LorriTia
             switch (_locale.Lang)
             {
                 case Localization.Language.Russian:
-                    return _cache.TryGetValue("ru", out var result) ? result : _cache["ru"] = new TranslationRu();
+                    return _cache.TryGetValue("ru", out var ru) ? ru : _cache["ru"] = new TranslationRu();
                 default:
-                    return _cache.TryGetValue("en", out var result2) ? result2 : _cache["en"] = new TranslationEn();
+                    return _cache.TryGetValue("en", out var en) ? en : _cache["en"] = new TranslationEn();
             }
         }
     }
